@@ -11,35 +11,8 @@ using System.Data.SqlClient;
 /// Admin page for adding investigations (tests) to a hospital department and editing their prices.
 /// Every query is limited to the hospital id held in Session["hid"].
 /// </summary>
-public class Insert_investigation : System.Web.UI.Page
+public partial class Insert_investigation : System.Web.UI.Page
 {
-    protected ASP.header_admin_ascx Header_admin1;
-    protected ASP.sidemenu_admin_ascx sidemenu_admin;
-    protected TextBox TextBox3;
-    protected HtmlTableCell td_text3;
-    protected DropDownList DropDownList1;
-    protected LinkButton LinkButton1;
-    protected LinkButton LinkButton2;
-    protected LinkButton LinkButton4;
-    protected LinkButton LinkButton3;
-    protected DropDownList DropDownList3;
-    protected HtmlTableRow tr_exist;
-    protected DropDownList DropDownList2;
-    protected TextBox TextBox1;
-    protected TextBox TextBox2;
-    protected Label Label2;
-    protected HtmlTable tbl_new;
-    protected ImageButton ImageButton1;
-    protected Label Label1;
-    protected GridView GridView1;
-    protected Label Label3;
-    protected Label Label4;
-    protected TextBox TextBox4;
-    protected ImageButton ImageButton2;
-    protected ImageButton ImageButton3;
-    protected HtmlTable tbl_update;
-    protected ASP.footer_ascx Footer1;
-    protected HtmlForm form1;
 
     /// <summary>
     /// Set only by the two department-selection handlers, just before they call grid(). Being an

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" ClassName="footer" %>
+<hr />
