@@ -12,10 +12,10 @@ using System.Data.Sql;
 using System.Web.Configuration;
 public partial class Insert_investigation : System.Web.UI.Page
 {
-    SqlConnection con = new SqlConnection("Data Source=dbserver.example\\SQLEXPRESS;Initial Catalog=hospitaldb;Persist Security Info=True;User ID=sa;Password=YOUR_PASSWORD");
+    SqlConnection con = new SqlConnection(common.connect());
     SqlCommand com;
     SqlDataAdapter da;
-    SqlConnection cn = new SqlConnection("Data Source=dbserver.example\\SQLEXPRESS;Initial Catalog=hospitaldb;Persist Security Info=True;User ID=sa;Password=YOUR_PASSWORD");
+    SqlConnection cn = new SqlConnection(common.connect());
     SqlCommand cmd;
     SqlDataReader dtrd;
     SqlDataAdapter dt;
