@@ -26,7 +26,7 @@ class TdsSession(TcpClient client, NpgsqlDataSource postgres, string database)
 {
     readonly Stream stream = client.GetStream();
     readonly MemoryStream reply = new();
-    BinaryWriter w;
+    BinaryWriter w => field ??= new BinaryWriter(reply, Encoding.Unicode);
 
     public void Run()
     {
@@ -37,10 +37,9 @@ class TdsSession(TcpClient client, NpgsqlDataSource postgres, string database)
                 while (ReadMessage(out byte type, out byte[] data))
                 {
                     reply.SetLength(0);
-                    w = new BinaryWriter(reply, Encoding.Unicode, true);
                     if (type == 0x12) Prelogin();
                     else if (type == 0x10) LoginAck();
-                    else if (type == 0x01) Execute(Encoding.Unicode.GetString(data, AllHeaders(data), data.Length - AllHeaders(data)), [], false);
+                    else if (type == 0x01) Execute(Encoding.Unicode.GetString(data[AllHeaders(data)..]), [], false);
                     else if (type == 0x03) Rpc(data);
                     else Done(0xFD, 0x20, 0);
                     Send();

@@ -69,6 +69,8 @@ public class Browser
             .ToList();
     }
 
+    public List<string> Texts(string list) => Options(list).Select(o => o.Text).ToList();
+
     public bool Shows(string id) => Html.Contains($"id=\"{id}\"");
 
     static string Attribute(string tag, string name)

@@ -12,8 +12,6 @@ public class InsertInvestigation2Tests
         return browser;
     }
 
-    static List<string> Texts(Browser browser, string list) => browser.Options(list).Select(o => o.Text).ToList();
-
     /// <summary>Adds a department of its own through TextBox3 and LinkButton1.</summary>
     static async Task<string> AddDepartment(string name)
     {
@@ -39,8 +37,8 @@ public class InsertInvestigation2Tests
     public async Task B1_FirstLoadListsActiveDepartmentsAndInvestigations()
     {
         var browser = await Page();
-        Assert.Contains("Microbiology", Texts(browser, "DropDownList1"));
-        Assert.Equal(["Blood Sugar", "Lipid Profile", "Urine Culture"], Texts(browser, "DropDownList2"));
+        Assert.Contains("Microbiology", browser.Texts("DropDownList1"));
+        Assert.Equal(["Blood Sugar", "Lipid Profile", "Urine Culture"], browser.Texts("DropDownList2"));
         Assert.False(browser.Shows("tr_exist"));
         Assert.False(browser.Shows("tbl_update"));
     }
@@ -50,7 +48,7 @@ public class InsertInvestigation2Tests
     {
         string department = await AddDepartment("Oncology");
         var browser = await Page();
-        Assert.Contains(department, Texts(browser, "DropDownList1"));
+        Assert.Contains(department, browser.Texts("DropDownList1"));
     }
 
     [Fact]
@@ -87,7 +85,7 @@ public class InsertInvestigation2Tests
         var browser = await Page();
         await browser.PostBack("LinkButton2");
         Assert.False(browser.Shows("tbl_new"));
-        Assert.Contains(first, Texts(browser, "DropDownList3"));
+        Assert.Contains(first, browser.Texts("DropDownList3"));
         Assert.Contains($"<td>{second}</td><td>Blood Sugar</td><td>65</td>", browser.Html);
         await browser.Select("DropDownList3", second);
         Assert.Contains($"<td>{first}</td><td>Blood Sugar</td><td>60</td>", browser.Html);

@@ -27,8 +27,6 @@ public class InsertInvestigationTests
         return browser;
     }
 
-    static List<string> Texts(Browser browser, string list) => browser.Options(list).Select(o => o.Text).ToList();
-
     [Fact]
     public async Task A1_NoSessionRedirectsToSignInWhichOpensThePage()
     {
@@ -44,8 +42,8 @@ public class InsertInvestigationTests
     public async Task A2_FirstLoadListsTheHospitalsDepartments()
     {
         var browser = await Page();
-        Assert.Equal(["Select Department", "Biochemistry", "Haematology", "Radiology"], Texts(browser, "DropDownList1"));
-        Assert.Equal(["Select Department"], Texts(browser, "DropDownList2"));
+        Assert.Equal(["Select Department", "Biochemistry", "Haematology", "Radiology"], browser.Texts("DropDownList1"));
+        Assert.Equal(["Select Department"], browser.Texts("DropDownList2"));
         Assert.True(browser.Shows("DropDownList3"));
     }
 
@@ -54,7 +52,7 @@ public class InsertInvestigationTests
     {
         var browser = await Page();
         await browser.Select("DropDownList1", "Biochemistry");
-        Assert.Equal(["Select Investigation Name", "Blood Sugar", "Lipid Profile"], Texts(browser, "DropDownList2"));
+        Assert.Equal(["Select Investigation Name", "Blood Sugar", "Lipid Profile"], browser.Texts("DropDownList2"));
 
         await browser.Select("DropDownList1", "Radiology");
         Assert.Contains("Record Not Found.Please Provide All Inforation.", browser.Html);
@@ -103,7 +101,7 @@ public class InsertInvestigationTests
         var browser = await SaveInNewDepartment(department, "ECG", "200");
         Assert.Contains("Insertion Successfully Done", browser.Html);
         browser = await Page();
-        Assert.Contains(department, Texts(browser, "DropDownList3"));
+        Assert.Contains(department, browser.Texts("DropDownList3"));
     }
 
     [Fact]
@@ -160,6 +158,6 @@ public class InsertInvestigationTests
         await browser.PostBack("LinkButton4");
         Assert.True(browser.Shows("DropDownList1"));
         Assert.False(browser.Shows("LinkButton4"));
-        Assert.Equal(["Select Department"], Texts(browser, "DropDownList2"));
+        Assert.Equal(["Select Department"], browser.Texts("DropDownList2"));
     }
 }
