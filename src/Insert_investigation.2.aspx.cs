@@ -216,9 +216,9 @@ public partial class Insert_investigation : System.Web.UI.Page
                     }
                     if (n < 1)
                     {
-                        // The insert gives no column list, so it depends on ins_investigation
-                        // taking exactly these three values in this order.
-                        SqlCommand com = new SqlCommand("insert into ins_investigation values(@deptname,@investigation_name,@price)", con);
+                        // The insert names its columns and marks the entry active (status '1'),
+                        // so the grid of saved entries lists it.
+                        SqlCommand com = new SqlCommand("insert into ins_investigation(deptname,investigation_name,price,status) values(@deptname,@investigation_name,@price,'1')", con);
                         com.Parameters.AddWithValue("@deptname", DropDownList1.SelectedValue);
                         com.Parameters.AddWithValue("@investigation_name", DropDownList2.SelectedValue);
                         com.Parameters.AddWithValue("@price", TextBox1.Text);
