@@ -282,7 +282,7 @@ public partial class Insert_investigation : System.Web.UI.Page
             fn_invgetdept();
             cn.Open();
             // Fills ds2, the same DataSet fn_invgetdept has just filled, and binds the grid to it.
-            string q="select distinct deptname,investigation_name,price from ins_investigation where status='1'";
+            string q="select distinct ids,deptname,investigation_name,price from ins_investigation where status='1'";
             dt=new SqlDataAdapter(q,cn);
             dt.Fill(ds2);
             GridView1.DataSource=ds2;
@@ -308,15 +308,15 @@ public partial class Insert_investigation : System.Web.UI.Page
             int uid = Convert.ToInt32(e.CommandArgument.ToString());
             cn.Open();
 
-            // The text of the second cell is kept in session as the id. ImageButton2_Click later
+            // The second cell holds the row's id; it is kept in session. ImageButton2_Click later
             // uses it to find the row to update.
             Session["id"] = GridView1.Rows[uid].Cells[1].Text.ToString();
             Label3.Text = GridView1.Rows[uid].Cells[2].Text.ToString();
-            cmd = new SqlCommand("select * from ins_investigation where deptname=@deptname", cn);
+            cmd = new SqlCommand("select * from ins_investigation where deptname=@deptname and ids=@ids", cn);
             cmd.Parameters.AddWithValue("@deptname", Label3.Text);
+            cmd.Parameters.AddWithValue("@ids", Session["id"]);
             dtrd = cmd.ExecuteReader();
-            // If several rows share the department, the labels end up with the values of the last
-            // row read.
+            // The id picks the one row that was clicked, so the labels show its name and price.
             while (dtrd.Read())
             {
                 Label4.Text = dtrd["investigation_name"].ToString();
