@@ -350,9 +350,9 @@ public partial class Insert_investigation : System.Web.UI.Page
                 Response.Write("<script>alert('Investigation Updated');</script>");
                 tbl_update.Visible = false;
                 GridView1.Visible = false;
-                // After a successful update the department list and the grid are reloaded, so the
-                // new price appears.
-                fn_invgetdept();
+                // After a successful update cn is closed, and fn_showataind reloads the department
+                // list (through fn_invgetdept) and the grid, so they hold the new price.
+                cn.Close();
                 fn_showataind();
             }
             else
