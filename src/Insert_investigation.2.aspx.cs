@@ -57,8 +57,8 @@ public partial class Insert_investigation : System.Web.UI.Page
             // is stored more than once.
             string str = "select distinct deptname from department where status='1'";
             da = new SqlDataAdapter(str,con);
-            da.Fill(ds1);
-            DropDownList1.DataSource = ds1;
+            da.Fill(ds1, "department");
+            DropDownList1.DataSource = ds1.Tables["department"];
             DropDownList1.DataBind();
         }
         catch(Exception ex)
