@@ -281,11 +281,12 @@ public partial class Insert_investigation : System.Web.UI.Page
         {
             fn_invgetdept();
             cn.Open();
-            // Fills ds2, the same DataSet fn_invgetdept has just filled, and binds the grid to it.
+            // Fills a table of its own in ds2, apart from the departments fn_invgetdept has just
+            // filled, and binds the grid to it.
             string q="select distinct ids,deptname,investigation_name,price from ins_investigation where status='1'";
             dt=new SqlDataAdapter(q,cn);
-            dt.Fill(ds2);
-            GridView1.DataSource=ds2;
+            dt.Fill(ds2, "ins_investigation");
+            GridView1.DataSource=ds2.Tables["ins_investigation"];
             GridView1.DataBind();
 
         }

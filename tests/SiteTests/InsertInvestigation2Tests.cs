@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace SiteTests;
@@ -38,6 +39,7 @@ public class InsertInvestigation2Tests
     {
         var browser = await Page();
         Assert.Contains("Microbiology", browser.Texts("DropDownList1"));
+        Assert.DoesNotContain("", browser.Texts("DropDownList1"));
         Assert.Equal(["Blood Sugar", "Lipid Profile", "Urine Culture"], browser.Texts("DropDownList2"));
         Assert.False(browser.Shows("tr_exist"));
         Assert.False(browser.Shows("tbl_update"));
@@ -87,31 +89,38 @@ public class InsertInvestigation2Tests
         Assert.False(browser.Shows("tbl_new"));
         Assert.Contains(first, browser.Texts("DropDownList3"));
         Assert.Contains($"<td>{second}</td><td>Blood Sugar</td><td>65</td>", browser.Html);
+        // Each grid row is a saved entry: its id, department, name and price.
+        Assert.All(Regex.Split(browser.Html, "Edit Price</a></td>").Skip(1), row => Assert.Matches(@"^<td>\d+</td><td>[^&]", row));
         await browser.Select("DropDownList3", second);
         Assert.Contains($"<td>{first}</td><td>Blood Sugar</td><td>60</td>", browser.Html);
     }
 
     [Fact]
-    public async Task B6_GridRowFillsTheUpdateTableWhoseUpdateRunsOnTheGridsCells()
+    public async Task B6_GridRowFillsTheUpdateTableAndUpdatesThatRowsPrice()
     {
         string department = await AddDepartment("Orthopaedics");
         await Save(department, "Urine Culture", "120");
+        await Save(department, "Lipid Profile");
         var browser = await Page();
         await browser.PostBack("LinkButton2");
-        string row = System.Text.RegularExpressions.Regex.Matches(browser.Html, @"change\$(\d+)&#39;\)"">Edit Price</a></td>(.*)")
-            .First(m => m.Groups[2].Value.StartsWith($"<td>&nbsp;</td><td>{department}</td>")).Groups[1].Value;
+        string row = Regex.Matches(browser.Html, @"change\$(\d+)&#39;\)"">Edit Price</a></td><td>\d+</td>(.*)")
+            .First(m => m.Groups[2].Value.StartsWith($"<td>{department}</td><td>Urine Culture</td>")).Groups[1].Value;
         await browser.PostBack("GridView1", "change$" + row);
         Assert.Contains($"<span id=\"Label3\">{department}</span>", browser.Html);
         Assert.Contains("<span id=\"Label4\">Urine Culture</span>", browser.Html);
         Assert.Equal("120", browser.Fields["TextBox4"]);
 
-        // The id is the grid's cell 1, the row's dept_disname ("&nbsp;" here): the given update can't convert it.
         browser.Fields["TextBox4"] = "130";
         await browser.ClickImage("ImageButton2");
-        Assert.DoesNotContain("Investigation Updated", browser.Html);
-        Assert.Contains("&nbsp;", browser.Html[..browser.Html.IndexOf("<html>")]);
-        Assert.Contains($"<td>{department}</td><td>Urine Culture</td><td>120</td>", browser.Html);
+        Assert.Equal("<script>alert('Investigation Updated');</script>", browser.Html[..browser.Html.IndexOf("<html>")].Trim());
+        var departments = browser.Texts("DropDownList3");
+        Assert.Equal(departments.Distinct(), departments);
+        browser = await Page();
+        await browser.PostBack("LinkButton2");
+        Assert.Contains($"<td>{department}</td><td>Urine Culture</td><td>130</td>", browser.Html);
+        Assert.Contains($"<td>{department}</td><td>Lipid Profile</td><td>350</td>", browser.Html);
 
+        await browser.PostBack("GridView1", "change$" + row);
         await browser.ClickImage("ImageButton3");
         Assert.False(browser.Shows("tbl_update"));
         Assert.True(browser.Shows("GridView1"));
