@@ -689,7 +689,7 @@ public partial class Insert_investigation : System.Web.UI.Page
 
             }
             catch (Exception err)
-            { err.Message.ToString(); }
+            { Label1.Text = err.Message.ToString(); }
             finally
             { con.Close(); }
         }
