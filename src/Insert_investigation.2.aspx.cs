@@ -314,7 +314,8 @@ public partial class Insert_investigation : System.Web.UI.Page
             Session["id"] = GridView1.Rows[uid].Cells[1].Text.ToString();
             Label3.Text = GridView1.Rows[uid].Cells[2].Text.ToString();
             cmd = new SqlCommand("select * from ins_investigation where deptname=@deptname and ids=@ids", cn);
-            cmd.Parameters.AddWithValue("@deptname", Label3.Text);
+            // The cell text is HTML-encoded; the stored name is not.
+            cmd.Parameters.AddWithValue("@deptname", HttpUtility.HtmlDecode(Label3.Text));
             cmd.Parameters.AddWithValue("@ids", Session["id"]);
             dtrd = cmd.ExecuteReader();
             // The id picks the one row that was clicked, so the labels show its name and price.

@@ -668,8 +668,8 @@ public partial class Insert_investigation : System.Web.UI.Page
                 String selCmd = "update investigate_details set price=@price  where hid='" + Convert.ToInt32(Session["hid"].ToString()) + "' and deptname=@deptname and investigate_name=@investigate_name";
                 cmd = new SqlCommand(selCmd, con);
                 cmd.Parameters.AddWithValue("@price", TextBox4.Text);
-                cmd.Parameters.AddWithValue("@deptname", Label3.Text);
-                cmd.Parameters.AddWithValue("@investigate_name", Label4.Text);
+                cmd.Parameters.AddWithValue("@deptname", HttpUtility.HtmlDecode(Label3.Text));
+                cmd.Parameters.AddWithValue("@investigate_name", HttpUtility.HtmlDecode(Label4.Text));
                 int result = cmd.ExecuteNonQuery();
                 if (result != 0)
                 {
@@ -714,8 +714,8 @@ public partial class Insert_investigation : System.Web.UI.Page
             TableCell Cell3 = GridView1.Rows[index].Cells[2];
 
 
-            // Cell.Text of a bound field holds HTML-encoded text. A name containing & or < would
-            // then not match the stored value in the UPDATE.
+            // Cell.Text of a bound field holds HTML-encoded text. ImageButton2_Click decodes the
+            // names before the UPDATE compares them with the stored values.
             Label3.Text = Cell1.Text;
             Label4.Text = Cell2.Text;
             TextBox4.Text = Cell3.Text;
