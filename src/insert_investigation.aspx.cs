@@ -355,6 +355,7 @@ public partial class Insert_investigation : System.Web.UI.Page
                 else
                 {
                     Label1.Text = "No Department Found In This Hospital";
+                    DropDownList1.Items.Clear();
                     DropDownList1.Items.Insert(0, "No Department");
                 }
             }
