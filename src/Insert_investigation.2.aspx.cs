@@ -209,7 +209,7 @@ public partial class Insert_investigation : System.Web.UI.Page
                             Label1.Text = HttpUtility.HtmlEncode(DropDownList1.SelectedValue + " & " + DropDownList2.SelectedValue + " are already exists in this id number" + " " + c + " & its price :" + d);
                             n++;
                         }
-                        else
+                        else if (n < 1)
                         {
                             Label1.Visible = false;
                         }
