@@ -50,9 +50,9 @@ public partial class Insert_investigation : System.Web.UI.Page
             TextBox1.Visible = false;
             tbl_new.Visible = true;
             Label1.Text = "";
-            fun();
+            fill_dept();
             details_hos();
-            fun1();
+            fill_invest_dept();
         }
     }
     /// <summary>
@@ -98,15 +98,15 @@ public partial class Insert_investigation : System.Web.UI.Page
     }
     /// <summary>
     /// Saves one investigation with its price for the department in TextBox3. The department is
-    /// also added to tbl_invest_dept the first time it is used. rse = 1 means that department is
-    /// already listed. cc = 1 means the investigation name already exists there, and xx is that
-    /// row's index, used to show its price.
+    /// also added to tbl_invest_dept the first time it is used. deptListed = 1 means that
+    /// department is already listed. nameExists = 1 means the investigation name already exists
+    /// there, and existingRow is that row's index, used to show its price.
     /// </summary>
     protected void ImageButton1_Click(object sender, ImageClickEventArgs e)
     {
-        Int32 rse = 0;
-        Int32 cc = 0;
-        Int32 xx = 0;
+        Int32 deptListed = 0;
+        Int32 nameExists = 0;
+        Int32 existingRow = 0;
         string CS = common.connect();
 
         using (SqlConnection con = new SqlConnection(CS))
@@ -149,7 +149,7 @@ public partial class Insert_investigation : System.Web.UI.Page
                         // departments, and a second tbl_invest_dept row would be added.
                         if (TextBox3.Text == ds.Tables[0].Rows[i]["invst_dept"].ToString())
                         {
-                            rse = 1;
+                            deptListed = 1;
                             break;
 
                         }
@@ -174,15 +174,15 @@ public partial class Insert_investigation : System.Web.UI.Page
                         // rows with the same deptname and hid.
                         if (TextBox1.Text == ds.Tables[0].Rows[i]["investigate_name"].ToString())
                         {
-                            cc = 1;
-                            xx = i;
+                            nameExists = 1;
+                            existingRow = i;
                            
                             break;
 
                         }
                     }
                 }
-                if (cc == 1)
+                if (nameExists == 1)
                 {
                     DropDownList2.Items.Clear();
                     DropDownList2.Items.Insert(0, "Select Department");
@@ -192,9 +192,9 @@ public partial class Insert_investigation : System.Web.UI.Page
                     TextBox1.Text = "";
                     TextBox2.Text = "";
                     Label2.Text = "0";
-                    // xx indexes the same DataSet that the duplicate loop scanned, so the price
-                    // shown belongs to the matching row.
-                    Label1.Text = "This Investigation Name Is Already Exist Under This Department.The Amount Of This Test Is rs." + ds.Tables[0].Rows[xx]["price"].ToString();
+                    // existingRow indexes the same DataSet that the duplicate loop scanned, so the
+                    // price shown belongs to the matching row.
+                    Label1.Text = "This Investigation Name Is Already Exist Under This Department.The Amount Of This Test Is rs." + ds.Tables[0].Rows[existingRow]["price"].ToString();
                     // Every alert on this page uses the key "GrtAlert". Only the first script
                     // registered under a key in a request is emitted.
                     Page.ClientScript.RegisterStartupScript(this.GetType(), "GrtAlert", "<script language=javascript>alert('This Investigation Name Is Already Exist Under This Department..');</script>");
@@ -215,7 +215,7 @@ public partial class Insert_investigation : System.Web.UI.Page
                     {
                         // Only a department not yet in tbl_invest_dept is registered, which keeps
                         // one entry per department per hospital from this path.
-                        if (rse == 0)
+                        if (deptListed == 0)
                         {
                             insCmd = "insert into tbl_invest_dept(hid,invst_dept)values('" + Convert.ToInt32(Session["hid"].ToString()) + "',@invst_dept)";
                             cmd = new SqlCommand(insCmd, con);
@@ -233,7 +233,7 @@ public partial class Insert_investigation : System.Web.UI.Page
                                 TextBox1.Visible = false;
                                 tbl_new.Visible = true;
                                 Label1.Text = "";
-                                fun();
+                                fill_dept();
                                 details_hos();
                                 DropDownList2.Items.Clear();
                                 DropDownList2.Items.Insert(0, "Select Department");
@@ -255,7 +255,7 @@ public partial class Insert_investigation : System.Web.UI.Page
                                 TextBox1.Visible = false;
                                 tbl_new.Visible = true;
                                 Label1.Text = "";
-                                fun();
+                                fill_dept();
                                 details_hos();
                                
                                 DropDownList1.SelectedIndex = 0;
@@ -276,7 +276,7 @@ public partial class Insert_investigation : System.Web.UI.Page
                             TextBox1.Visible = false;
                             tbl_new.Visible = true;
                             Label1.Text = "";
-                            fun();
+                            fill_dept();
                             details_hos();
                             DropDownList2.Items.Clear();
                             DropDownList2.Items.Insert(0, "Select Department");
@@ -328,7 +328,7 @@ public partial class Insert_investigation : System.Web.UI.Page
     /// placeholder ("Select Department" or "No Department"), and the handlers treat index 0 as
     /// nothing selected.
     /// </summary>
-    private void fun()
+    private void fill_dept()
     {
         string CS = common.connect();
 
@@ -525,7 +525,7 @@ public partial class Insert_investigation : System.Web.UI.Page
     /// Lists departments already used by this hospital's investigations. DISTINCT collapses
     /// repeated tbl_invest_dept rows, and index 0 is a placeholder.
     /// </summary>
-    private void fun1()
+    private void fill_invest_dept()
     {
         string CS = common.connect();
 
@@ -645,7 +645,7 @@ public partial class Insert_investigation : System.Web.UI.Page
         TextBox1.Visible = false;
         tbl_new.Visible = true;
         Label1.Text = "";
-        fun();
+        fill_dept();
         details_hos();
         GridView1.Controls.Clear();
         LinkButton4.Visible = false;
