@@ -210,7 +210,7 @@ public partial class Insert_investigation : System.Web.UI.Page
                     cmd.Parameters.AddWithValue("@price", price);
                     // The two inserts are separate commands with no transaction. If the
                     // tbl_invest_dept insert fails, the investigation row is still kept.
-                    Int32 rowsaffected = Convert.ToInt32(cmd.ExecuteNonQuery().ToString());
+                    Int32 rowsaffected = cmd.ExecuteNonQuery();
                     if (rowsaffected > 0)
                     {
                         // Only a department not yet in tbl_invest_dept is registered, which keeps
@@ -220,7 +220,7 @@ public partial class Insert_investigation : System.Web.UI.Page
                             insCmd = "insert into tbl_invest_dept(hid,invst_dept)values('" + Convert.ToInt32(Session["hid"].ToString()) + "',@invst_dept)";
                             cmd = new SqlCommand(insCmd, con);
                             cmd.Parameters.AddWithValue("@invst_dept", TextBox3.Text);
-                            Int32 aff = Convert.ToInt32(cmd.ExecuteNonQuery().ToString());
+                            Int32 aff = cmd.ExecuteNonQuery();
                             if (aff > 0)
                             {
                                 td_text3.Visible = false;
