@@ -30,20 +30,20 @@ public partial class Insert_investigation : System.Web.UI.Page
         // through view state.
         if (!IsPostBack)
         {
-            fn_getinvestment();
+            fn_getinvestigation();
             fn_getdeptm();
         }
     }
     protected void LinkButton1_Click(object sender, EventArgs e)
     {
         hide();
-        fn_showdeptname();
+        fn_insertdept();
     }
 
     protected void LinkButton2_Click1(object sender, EventArgs e)
     {
-        hide1();
-        fn_showataind();
+        hide_new();
+        fn_showgrid();
     }
     protected void DropDownList1_SelectedIndexChanged(object sender, EventArgs e)
     {
@@ -70,7 +70,7 @@ public partial class Insert_investigation : System.Web.UI.Page
             con.Close();
         }
     }
-    public void fn_showdeptname()
+    public void fn_insertdept()
     {
         try
         {
@@ -104,12 +104,12 @@ public partial class Insert_investigation : System.Web.UI.Page
     /// <summary>
     /// Switches from the new-entry table to the view of existing entries.
     /// </summary>
-    public void hide1()
+    public void hide_new()
     {
         tbl_new.Visible = false;
         tr_exist.Visible = true;
     }
-    public void fn_getinvestment() // getting investigation name from investigation table...
+    public void fn_getinvestigation() // getting investigation name from investigation table...
     {
         try
         {
@@ -275,7 +275,7 @@ public partial class Insert_investigation : System.Web.UI.Page
             cn.Close();
         }
     }
-    public void fn_showataind()
+    public void fn_showgrid()
     {
         try
         {
@@ -352,10 +352,10 @@ public partial class Insert_investigation : System.Web.UI.Page
                 Response.Write("<script>alert('Investigation Updated');</script>");
                 tbl_update.Visible = false;
                 GridView1.Visible = false;
-                // After a successful update cn is closed, and fn_showataind reloads the department
+                // After a successful update cn is closed, and fn_showgrid reloads the department
                 // list (through fn_invgetdept) and the grid, so they hold the new price.
                 cn.Close();
-                fn_showataind();
+                fn_showgrid();
             }
             else
             {
@@ -380,7 +380,7 @@ public partial class Insert_investigation : System.Web.UI.Page
     }
     protected void DropDownList3_SelectedIndexChanged(object sender, EventArgs e)
     {
-        fn_showataind();
+        fn_showgrid();
     }
     public void fn_clear()
     {
