@@ -18,7 +18,7 @@ public partial class Insert_investigation : System.Web.UI.Page
     SqlConnection cn = new SqlConnection(common.connect());
     SqlCommand cmd;
     SqlDataReader dtrd;
-    SqlDataAdapter dt;
+    SqlDataAdapter sda;
     DataSet ds = new DataSet();
     DataSet ds1 = new DataSet();
     DataSet ds2 = new DataSet();
@@ -137,9 +137,9 @@ public partial class Insert_investigation : System.Web.UI.Page
             con.Open();
             DataTable dt = new DataTable();
             // Only the first price found is shown, even when the name has several distinct prices.
-            SqlDataAdapter ds = new SqlDataAdapter("select distinct invest_price from investigation where invest_name=@invest_name", con);
-            ds.SelectCommand.Parameters.AddWithValue("@invest_name", DropDownList2.SelectedValue);
-            ds.Fill(dt);
+            SqlDataAdapter adp = new SqlDataAdapter("select distinct invest_price from investigation where invest_name=@invest_name", con);
+            adp.SelectCommand.Parameters.AddWithValue("@invest_name", DropDownList2.SelectedValue);
+            adp.Fill(dt);
             if (dt.Rows.Count != 0)
             {
                 TextBox1.Text = dt.Rows[0]["invest_price"].ToString();
@@ -260,8 +260,8 @@ public partial class Insert_investigation : System.Web.UI.Page
             // Once ins_investigation holds any rows, the departments come from its dept_disname
             // column. Until then they come from the active entries in the department table.
             string query = "if exists(select distinct dept_disname from ins_investigation)select distinct dept_disname from ins_investigation else select distinct deptname from department where status='1'";
-            dt = new SqlDataAdapter(query,cn);
-            dt.Fill(ds2);
+            sda = new SqlDataAdapter(query,cn);
+            sda.Fill(ds2);
             DropDownList3.DataSource = ds2;
             DropDownList3.DataBind();
 
@@ -284,8 +284,8 @@ public partial class Insert_investigation : System.Web.UI.Page
             // Fills a table of its own in ds2, apart from the departments fn_invgetdept has just
             // filled, and binds the grid to it.
             string q="select distinct ids,deptname,investigation_name,price from ins_investigation where status='1'";
-            dt=new SqlDataAdapter(q,cn);
-            dt.Fill(ds2, "ins_investigation");
+            sda=new SqlDataAdapter(q,cn);
+            sda.Fill(ds2, "ins_investigation");
             GridView1.DataSource=ds2.Tables["ins_investigation"];
             GridView1.DataBind();
 
@@ -306,13 +306,13 @@ public partial class Insert_investigation : System.Web.UI.Page
             tbl_update.Visible = true;
             // CommandArgument is taken as the row index within the grid's current page, so it must
             // be a whole number below the number of rows shown.
-            int uid = Convert.ToInt32(e.CommandArgument.ToString());
+            int index = Convert.ToInt32(e.CommandArgument.ToString());
             cn.Open();
 
             // The second cell holds the row's id; it is kept in session. ImageButton2_Click later
             // uses it to find the row to update.
-            Session["id"] = GridView1.Rows[uid].Cells[1].Text.ToString();
-            Label3.Text = GridView1.Rows[uid].Cells[2].Text.ToString();
+            Session["id"] = GridView1.Rows[index].Cells[1].Text;
+            Label3.Text = GridView1.Rows[index].Cells[2].Text;
             cmd = new SqlCommand("select * from ins_investigation where deptname=@deptname and ids=@ids", cn);
             // The cell text is HTML-encoded; the stored name is not.
             cmd.Parameters.AddWithValue("@deptname", HttpUtility.HtmlDecode(Label3.Text));
